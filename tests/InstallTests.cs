@@ -40,7 +40,32 @@ namespace Updater.Tests
                 Assert.Equal("new version", File.ReadAllText(installed));
                 Assert.False(File.Exists(Path.Combine(downloader.TempFolder, downloader.tempFileName)));
             }
+            string spaced = Path.Combine(work, "with space");
+            Assert.True(FileDownloader.RunHiddenProcess(Path.Combine(work, "package.7z"), spaced));
+            Assert.Equal("new version", File.ReadAllText(Path.Combine(spaced, "payload.txt")));
             Directory.Delete(work, true);
+        }
+
+        [Fact]
+        public void AMissingOrBrokenPackageIsReportedAsAFailure()
+        {
+            using (TestServer server = new TestServer())
+            {
+                server.Files["/broken.7z"] = new byte[] { 1, 2, 3 };
+                server.Start();
+                foreach (string package in new[] { "missing.7z", "broken.7z" })
+                {
+                    FileDownloader downloader = new FileDownloader(server.Host + package);
+                    List<int> states = new List<int>();
+                    downloader.Progress += (sender, e) => states.Add(e.State);
+
+                    downloader.Download();
+
+                    Assert.Equal(3, states[states.Count - 1]);
+                    Assert.DoesNotContain(2, states);
+                    Assert.False(File.Exists(Path.Combine(downloader.TempFolder, downloader.tempFileName)));
+                }
+            }
         }
 
         [Fact]

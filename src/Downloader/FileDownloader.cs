@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Diagnostics;
+using System.ComponentModel;
 
 using System.Net;
 using DownloadEvents;
@@ -89,7 +90,17 @@ class FileDownloader
 		{
 			httpWebRequest.AddRange("bytes", bytesReceived, totalBytes);
 		}
-		using (HttpWebResponse httpWebResponse = (HttpWebResponse)httpWebRequest.GetResponse())
+		HttpWebResponse response;
+		try
+		{
+			response = (HttpWebResponse)httpWebRequest.GetResponse();
+		}
+		catch (WebException)
+		{
+			Progress?.Invoke(this, DownloadProgressArgs.CreateError("Server request failed, abort now."));
+			return;
+		}
+		using (HttpWebResponse httpWebResponse = response)
 		{
 			Stream responseStream = httpWebResponse.GetResponseStream();
 			if (fileStream == null)
@@ -128,6 +139,8 @@ class FileDownloader
 					{
 						Progress(this, DownloadProgressArgs.CreateError("Server connection lost, abort now."));
 					}
+					fileStream.Close();
+					File.Delete(Path.Combine(TempFolder, tempFileName));
 					return;
 				}
 			}
@@ -139,7 +152,7 @@ class FileDownloader
 			}
 			else
 			{
-				RunHiddenProcess(Path.Combine(TempFolder, tempFileName), AppDirectory);
+				bool unpacked = RunHiddenProcess(Path.Combine(TempFolder, tempFileName), AppDirectory);
 				try
 				{
 					File.Delete(Path.Combine(TempFolder, tempFileName));
@@ -147,22 +160,31 @@ class FileDownloader
 				catch
 				{
 				}
-				Progress?.Invoke(this, DownloadProgressArgs.CreateComplete());
+				Progress?.Invoke(this, unpacked ? DownloadProgressArgs.CreateComplete() : DownloadProgressArgs.CreateError("Unpacking failed, abort now."));
 			}
 		}
 	}
 
-	public static void RunHiddenProcess(string zipFullPath, string outPath)
+	public static bool RunHiddenProcess(string zipFullPath, string outPath)
 	{
 		Process process = new Process();
 		ProcessStartInfo processStartInfo = new ProcessStartInfo();
 		processStartInfo.FileName = "7z.exe";
-		processStartInfo.Arguments = "x \"" + zipFullPath + "\" -pYOUR_ARCHIVE_PASSWORD -y -o" + outPath + " *";
+		processStartInfo.Arguments = "x \"" + zipFullPath + "\" -pYOUR_ARCHIVE_PASSWORD -y -o\"" + outPath + "\" *";
 		processStartInfo.WindowStyle = ProcessWindowStyle.Hidden;
 		process.StartInfo = processStartInfo;
-		process.Start();
+		try
+		{
+			process.Start();
+		}
+		catch (Win32Exception)
+		{
+			return false;
+		}
 		process.WaitForExit();
+		bool unpacked = process.ExitCode == 0;
 		process.Close();
+		return unpacked;
 	}
 
 	public enum DownloadStatus
