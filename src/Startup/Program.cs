@@ -1,4 +1,5 @@
 using System;
+using System.ComponentModel;
 using System.Diagnostics;
 using System.IO;
 using System.Security.AccessControl;
@@ -42,12 +43,18 @@ namespace Startup
 				Application.Run(new MainForm());
 				return;
 			}
-			Process.Start(new ProcessStartInfo
+			try
 			{
-				FileName = Application.ExecutablePath,
-				Arguments = "runas",
-				Verb = "runas"
-			});
+				Process.Start(new ProcessStartInfo
+				{
+					FileName = Application.ExecutablePath,
+					Arguments = "runas",
+					Verb = "runas"
+				});
+			}
+			catch (Win32Exception)
+			{
+			}
 			Application.Exit();
 		}
 
