@@ -49,7 +49,6 @@ class FileDownloader
 
 	public FileDownloader(string url)
 	{
-		downloadUrl = "";
 		tempFileName = DateTime.Now.ToString("yyyyMMddhhmmsss") + ".exe";
 		downloadUrl = url;
 	}

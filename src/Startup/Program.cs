@@ -22,7 +22,7 @@ namespace Startup
 			{
 			}
 			Application.EnableVisualStyles();
-			Application.SetCompatibleTextRenderingDefault(defaultValue: false);
+			Application.SetCompatibleTextRenderingDefault(false);
 			try
 			{
 				Server.LoadLocalHost();
