@@ -31,10 +31,10 @@ namespace Updater
 
 		public static void LoadLocalHost()
 		{
-			string text = FileDb.Get("host");
-			if (!string.IsNullOrEmpty(text))
+			string localHost = FileDb.Get("host");
+			if (!string.IsNullOrEmpty(localHost))
 			{
-				host = text;
+				host = localHost;
 			}
 		}
 
